@@ -43,6 +43,9 @@ namespace Scribble
         {
             if (disposing && (components != null))
             {
+                // Mono's NotifyIcon does not join the container, and left to its finalizer it
+                // hangs or crashes the exit.
+                systemTrayIcon.Dispose();
                 components.Dispose();
             }
             base.Dispose(disposing);
@@ -142,6 +145,7 @@ namespace Scribble
             this.MouseMove += new System.Windows.Forms.MouseEventHandler(this.MainForm_MouseMove);
             this.MouseDown += new System.Windows.Forms.MouseEventHandler(this.MainForm_MouseDown);
             this.Load += new System.EventHandler(this.MainForm_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
             this.systemTrayContextMenuStrip.ResumeLayout(false);
             this.ResumeLayout(false);
 
@@ -168,9 +172,11 @@ namespace Scribble
 
             InitializeComponent();
 
-            // The form is sized to the primary screen's working area before Background is created,
+            // The form is placed on and sized to the primary screen's working area before Background is created,
             // so the bitmap matches the form's client size in pixels.
             Rectangle ScreenSize = Screen.PrimaryScreen.WorkingArea;
+            StartPosition = FormStartPosition.Manual;
+            Location = ScreenSize.Location;
             Width = ScreenSize.Width;
             Height = ScreenSize.Height;
             TopLevel = true;
@@ -362,7 +368,7 @@ namespace Scribble
                     // example, a time of "14:05" becomes "1405".
                     string Filename = "Screenshot_" + DateTime.Now.Date.ToLongDateString() + "_" + DateTime.Now.ToShortTimeString() + ".bmp";
                     Filename = Regex.Replace(Filename, @"[?:\/*""<>|]", "");
-                    string path = SaveScreenDirectory + "\\" + Filename;
+                    string path = Path.Combine(SaveScreenDirectory, Filename);
 
                     Background.Save(path, ImageFormat.Bmp);
                     systemTrayIcon.BalloonTipTitle = "Screenshot taken.";
