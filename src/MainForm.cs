@@ -172,8 +172,8 @@ namespace Scribble
 
             InitializeComponent();
 
-            // The form is placed on and sized to the primary screen's working area before Background is created,
-            // so the bitmap matches the form's client size in pixels.
+            // The form is placed on and sized to the primary screen's working area before Background
+            // is created, so the bitmap matches the form's client size in pixels.
             Rectangle ScreenSize = Screen.PrimaryScreen.WorkingArea;
             StartPosition = FormStartPosition.Manual;
             Location = ScreenSize.Location;
