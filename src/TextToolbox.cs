@@ -7,9 +7,9 @@ namespace Scribble
     public class TextToolbox : Form
     {
         internal TextBox textBox;
-        internal Button fontButton;
+        private Button fontButton;
         internal Button okButton;
-        internal Button cancelButton;
+        private Button cancelButton;
         private FontDialog fontDialog;
 
         public MainForm MainForm;
