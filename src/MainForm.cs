@@ -220,6 +220,7 @@ namespace Scribble
             {
                 FirstX = e.X;
                 FirstY = e.Y;
+                mousePath?.Dispose();
                 mousePath = new GraphicsPath();
                 mousePath.StartFigure();
 
@@ -234,6 +235,7 @@ namespace Scribble
                         // (100,100) is drawn from (68,68).
                         G.DrawImage(StampImage, new Point(e.X - StampImage.Width / 2, e.Y - StampImage.Height / 2));
                         G.Dispose();
+                        StampImage.Dispose();
                     }
                 }
                 else if (DrawingMode == "Text")
@@ -244,7 +246,7 @@ namespace Scribble
                         TextToolbox.MainForm = this;
                         TextToolbox.Location = new Point(FirstX, FirstY + 10);
                         TextToolbox.Show();
-                        TextToolbox = null;
+                        TextToolbox.FormClosed += (s, a) => TextToolbox = null;
                     }
                 }
             }
@@ -257,8 +259,10 @@ namespace Scribble
         public void DrawString()
         {
             Graphics G = CreateGraphics();
-            G.DrawString(DrawText, DrawTextFont, new SolidBrush(LineColor), FirstX, FirstY);
+            SolidBrush TextBrush = new SolidBrush(LineColor);
+            G.DrawString(DrawText, DrawTextFont, TextBrush, FirstX, FirstY);
             G.Dispose();
+            TextBrush.Dispose();
             DrawText = null;
             // The font is disposed after one use, so a new DrawTextFont must be assigned before
             // each call.
@@ -281,6 +285,7 @@ namespace Scribble
                 Graphics G = CreateGraphics();
                 G.DrawPath(MousePen, mousePath);
                 G.Dispose();
+                MousePen.Dispose();
             }
         }
 
@@ -320,6 +325,7 @@ namespace Scribble
                 Graphics G = CreateGraphics();
                 G.DrawPath(MousePen, mousePath);
                 G.Dispose();
+                MousePen.Dispose();
             }
         }
 
@@ -363,10 +369,10 @@ namespace Scribble
                     // Copies the screen area under the form into Background at its origin, so the
                     // image holds the desktop plus any strokes drawn on top of it.
                     G.CopyFromScreen(DesktopBounds.X, DesktopBounds.Y, 0, 0, DesktopBounds.Size, CopyPixelOperation.SourceCopy);
-                    // The long date and the short time can contain characters such as ":" that
+                    // The long date and the long time can contain characters such as ":" that
                     // Windows does not allow in file names, so the next line strips them. For
-                    // example, a time of "14:05" becomes "1405".
-                    string Filename = "Screenshot_" + DateTime.Now.Date.ToLongDateString() + "_" + DateTime.Now.ToShortTimeString() + ".bmp";
+                    // example, a time of "14:05:33" becomes "140533".
+                    string Filename = "Screenshot_" + DateTime.Now.Date.ToLongDateString() + "_" + DateTime.Now.ToLongTimeString() + ".bmp";
                     Filename = Regex.Replace(Filename, @"[?:\/*""<>|]", "");
                     string path = Path.Combine(SaveScreenDirectory, Filename);
 

@@ -199,6 +199,10 @@ namespace Scribble.Tests
             {
                 Assert.Equal(Color.Red.ToArgb(), B.GetPixel(250, 100).ToArgb());
             }
+            // A second screenshot a moment later is kept beside the first.
+            System.Threading.Thread.Sleep(1000);
+            Form.SaveScreenshot();
+            Assert.Equal(2, Screenshots().Length);
         }
 
         [Fact]
