@@ -157,8 +157,8 @@ namespace Scribble
             // so this happens only once.
             if (Properties.Settings.Default.SaveScreenDirectory == "")
             {
-                DirectoryInfo Location = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures));
-                Properties.Settings.Default.SaveScreenDirectory = Location.ToString();
+                DirectoryInfo PicturesDirectory = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures));
+                Properties.Settings.Default.SaveScreenDirectory = PicturesDirectory.ToString();
                 Properties.Settings.Default.Save();
             }
             SaveScreenDirectory = Properties.Settings.Default.SaveScreenDirectory;
@@ -174,11 +174,11 @@ namespace Scribble
 
             // The form is placed on and sized to the primary screen's working area before Background
             // is created, so the bitmap matches the form's client size in pixels.
-            Rectangle ScreenSize = Screen.PrimaryScreen.WorkingArea;
+            Rectangle WorkingArea = Screen.PrimaryScreen.WorkingArea;
             StartPosition = FormStartPosition.Manual;
-            Location = ScreenSize.Location;
-            Width = ScreenSize.Width;
-            Height = ScreenSize.Height;
+            Location = WorkingArea.Location;
+            Width = WorkingArea.Width;
+            Height = WorkingArea.Height;
             TopLevel = true;
 
             Background = new Bitmap(Width, Height, PixelFormat.Format32bppRgb);
